@@ -577,7 +577,7 @@ namespace DataGenerate
 							c3 = r.Next(1, cntAgeGroup); sc3 = c3.ToString(); c4 = r.Next(1, cntHomeOwner); sc4 = c4.ToString(); c5 = r.Next(1, cntIncomeGrp); sc5 = c5.ToString(); c6 = r.Next(1, cntPayScore);
 							// Months come from 1 to 11 and days from 1 to 27, so every date exists
 							// in every month.
-							sc6 = c6.ToString(); c7 = r.Next(1, cntPurchScore); sc7 = c7.ToString(); c8 = r.Next(1, cntPurchType); sc8 = c8.ToString(); c9 = r.Next(1, cntCity); sc9 = c9.ToString(); c1 = r.Next(1, cntCity); sc10 = c1.ToString(); c1 = r.Next(1, cntCity); sc11 = c1.ToString(); c1 = r.Next(1, cntCity); sc12 = c1.ToString(); c1 = r.Next(1, 12); sc13 = c1.ToString(); c1 = r.Next(1, 28); sc14 = c1.ToString(); c1 = r.Next(1, 12); sc15 = c1.ToString();
+							sc6 = c6.ToString(); c7 = r.Next(1, cntPurchScore); sc7 = c7.ToString(); c8 = r.Next(1, cntPurchType); sc8 = c8.ToString(); c9 = r.Next(1, cntPromotion); sc9 = c9.ToString(); c1 = r.Next(1, cntStore); sc10 = c1.ToString(); c1 = r.Next(1, cntProduct); sc11 = c1.ToString(); c1 = r.Next(1, cntCustomer); sc12 = c1.ToString(); c1 = r.Next(1, 12); sc13 = c1.ToString(); c1 = r.Next(1, 28); sc14 = c1.ToString(); c1 = r.Next(1, 12); sc15 = c1.ToString();
 							// Years fall in 2000 to 2004, because the upper bound is exclusive.
 							c1 = r.Next(2000, 2005);
 							syear = c1.ToString();
@@ -678,7 +678,7 @@ namespace DataGenerate
 
 							c1 = r.Next(1, cntCity); sc1 = c1.ToString(); c2 = r.Next(1, cntCompany); sc2 = c2.ToString();
 							c3 = r.Next(1, cntAgeGroup); sc3 = c3.ToString(); c4 = r.Next(1, cntHomeOwner); sc4 = c4.ToString(); c5 = r.Next(1, cntIncomeGrp); sc5 = c5.ToString(); c6 = r.Next(1, cntPayScore);
-							sc6 = c6.ToString(); c7 = r.Next(1, cntPurchScore); sc7 = c7.ToString(); c8 = r.Next(1, cntPurchType); sc8 = c8.ToString(); c9 = r.Next(1, cntCity); sc9 = c9.ToString(); c1 = r.Next(1, cntCity); sc10 = c1.ToString(); c1 = r.Next(1, cntCity); sc11 = c1.ToString(); c1 = r.Next(1, cntCity); sc12 = c1.ToString(); c1 = r.Next(1, 12); sc13 = c1.ToString(); c1 = r.Next(1, 28); sc14 = c1.ToString(); c1 = r.Next(1, 12); sc15 = c1.ToString();
+							sc6 = c6.ToString(); c7 = r.Next(1, cntPurchScore); sc7 = c7.ToString(); c8 = r.Next(1, cntPurchType); sc8 = c8.ToString(); c9 = r.Next(1, cntPromotion); sc9 = c9.ToString(); c1 = r.Next(1, cntStore); sc10 = c1.ToString(); c1 = r.Next(1, cntProduct); sc11 = c1.ToString(); c1 = r.Next(1, cntCustomer); sc12 = c1.ToString(); c1 = r.Next(1, 12); sc13 = c1.ToString(); c1 = r.Next(1, 28); sc14 = c1.ToString(); c1 = r.Next(1, 12); sc15 = c1.ToString();
 							c1 = r.Next(2000, 2005);
 							syear = c1.ToString();
 
@@ -887,6 +887,7 @@ namespace DataGenerate
 				if (rbHotel.Checked) path = startPath + xmlName + "_hotel.xml";
 				if (rbOffEquip.Checked) path = startPath + xmlName + "_offequip.xml";
 				if (rbRetail.Checked) path = startPath + xmlName + "_retail.xml";
+				if (rbBanking.Checked) path = startPath + xmlName + "_banking.xml";
 			}
 
 			try {
