@@ -12,6 +12,9 @@ stubs/libshell32.so: stubs/shell32.c
 test: stubs
 	$(XVFB) dotnet test tests
 
+# The SQL Server stand-in listens on 127.0.0.1:14330 while the program runs, keeping data/.
 run: stubs
 	dotnet build src
+	mkdir -p data
+	python3 stubs/tds_server.py 14330 data db/sqlserver.sql & trap 'kill $$!' EXIT; \
 	cd $(OUT) && $(XVFB) mono DataGenerate.exe

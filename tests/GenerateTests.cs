@@ -3,9 +3,12 @@ using System.Data;
 using System.Data.Odbc;
 using System.Diagnostics;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using System.Xml;
+using Mono.Data.Sqlite;
 using Xunit;
 
 namespace DataGenerate.Tests
@@ -16,6 +19,7 @@ namespace DataGenerate.Tests
 			"PaymentScore:paymentscores", "PurchaseScore:purchasescores", "PurchaseType:purchasetypes", "Promotion:promotions",
 			"Store:stores", "Product:products_retail", "Company:companies" };
 		internal static readonly string XmlDir = Path.Combine(Path.GetDirectoryName(typeof(FormMain).Assembly.Location), "xml");
+		internal static readonly string Repo = Path.GetFullPath(Path.Combine(XmlDir, "../../../../.."));
 
 		static GenerateTests() {
 			// Under dotnet test the process is the test host, so Application.StartupPath is the
@@ -62,7 +66,12 @@ namespace DataGenerate.Tests
 				string[] parts = dim.Split(':');
 				Assert.Equal(string.Join("|", Names(parts[1])), string.Join("|", Column(conn, "SELECT " + parts[0] + "Name FROM " + parts[0] + " ORDER BY ID")));
 			}
-			Assert.Equal(names, Convert.ToInt32(Scalar(conn, "SELECT COUNT(*) FROM Customer")));
+			string[] customers = Column(conn, "SELECT CustomerName FROM Customer");
+			Assert.Equal(names, customers.Length);
+			foreach (string customer in customers) {
+				Assert.Contains(customer.Split(' ')[0], Names("fnames"));
+				Assert.Contains(customer.Split(' ')[1], Names("lnames"));
+			}
 			string[] keys = { "FactCustomer:Company,Customer,IncomeGroup,AgeGroup,City,PurchaseType,PaymentScore,HomeOwner",
 				"FactRetailSales:Product,Company,Customer,Store,Promotion", "FactSolicitation:Customer,AgeGroup,IncomeGroup,PurchaseType" };
 			foreach (string fact in keys) {
@@ -120,6 +129,35 @@ namespace DataGenerate.Tests
 			Assert.Contains("** Error: Customer Table ", log);
 			Assert.Contains("** Error Fact Tables ", log);
 			Assert.EndsWith("*** All Done ***", log);
+		}
+	
+		internal static SqliteConnection Sqlite(string file) {
+			SqliteConnection conn = new SqliteConnection("Data Source=" + file);
+			conn.Open();
+			return conn;
+		}
+
+		[Fact]
+		public void SqlServerFillsEveryTable() {
+			string data = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+			TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			int port = ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			using (Process server = Process.Start("python3", string.Join(" ", Path.Combine(Repo, "stubs/tds_server.py"), port, data, Path.Combine(Repo, "db/sqlserver.sql")))) {
+				try {
+					for (int i = 0; ; i++) {
+						try { new TcpClient("127.0.0.1", port).Close(); break; }
+						catch (SocketException) when (i < 50) { System.Threading.Thread.Sleep(100); }
+					}
+					string log = Generate("rbSqlServer5", "rbRetail", "Data Source=127.0.0.1," + port + ";Initial Catalog=jalnefencrm;User ID=sa;Password=any", 3, 25);
+					using (SqliteConnection conn = Sqlite(Path.Combine(data, "jalnefencrm.db")))
+						AssertFilled(log, conn, 3, 25);
+				}
+				finally {
+					server.Kill();
+				}
+			}
 		}
 	}
 }
