@@ -159,5 +159,19 @@ namespace DataGenerate.Tests
 				}
 			}
 		}
+	
+		[Fact]
+		public void OracleFillsEveryTableWithRealDates() {
+			string file = Path.GetTempFileName();
+			using (SqliteConnection conn = Sqlite(file))
+			using (SqliteCommand schema = new SqliteCommand(File.ReadAllText(Path.Combine(Repo, "db/oracle.sql")), conn))
+				schema.ExecuteNonQuery();
+			// Mono's OracleClient pool fails in its finalizer when the process ends, so it is off.
+			string log = Generate("rbOracle9i", "rbRetail", "Data Source=" + file + ";User ID=scott;Password=tiger;Unicode=True;Pooling=false", 3, 25);
+			using (SqliteConnection conn = Sqlite(file)) {
+				AssertFilled(log, conn, 3, 25);
+				Assert.Equal(new[] { "0" }, Column(conn, "SELECT COUNT(*) FROM FactRetailSales WHERE date(DateKey) IS NOT DateKey OR substr(DateKey, 1, 4) NOT BETWEEN '2000' AND '2004'"));
+			}
+		}
 	}
 }
