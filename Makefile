@@ -21,5 +21,5 @@ run: stubs
 	dotnet build src
 	mkdir -p data
 	[ -f data/oracle.db ] || sqlite3 data/oracle.db < db/oracle.sql
-	python3 stubs/tds_server.py 14330 data db/sqlserver.sql & trap 'kill $$!' EXIT; \
+	python3 stubs/tds_server.py 14330 data db/sqlserver.sql & trap 'kill $$!' EXIT; trap 'exit 1' INT TERM; \
 	cd $(OUT) && $(XVFB) mono DataGenerate.exe

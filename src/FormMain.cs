@@ -421,6 +421,7 @@ namespace DataGenerate
 			// 
 			this.btnGenFactCustomer.ImageAlign = System.Drawing.ContentAlignment.TopLeft;
 			this.btnGenFactCustomer.ImageKey = "gl09.bmp";
+			this.btnGenFactCustomer.ImageList = this.imageList1;
 			this.btnGenFactCustomer.Location = new System.Drawing.Point(444, 12);
 			this.btnGenFactCustomer.Name = "btnGenFactCustomer";
 			this.btnGenFactCustomer.Size = new System.Drawing.Size(72, 30);

@@ -20,6 +20,7 @@ namespace DataGenerate.Tests
 				TabControl tabs = Get<TabControl>(form, "tabControl1");
 				Assert.Equal(new[] { "CRM", "Parameters", "Generate" }, new[] { tabs.TabPages[0].Text, tabs.TabPages[1].Text, tabs.TabPages[2].Text });
 				Assert.Equal("gl09.bmp", Get<ImageList>(form, "imageList1").Images.Keys[0]);
+				Assert.NotNull(Get<Button>(form, "btnGenFactCustomer").Image);
 				Assert.NotNull(Get<PictureBox>(form, "pictureBox1").Image);
 				Assert.NotNull(Get<PictureBox>(form, "pictureBox2").Image);
 				Assert.NotNull(form.Icon);
