@@ -18,8 +18,8 @@ namespace DataGenerate.Tests
 		static readonly string[] Dimensions = { "City:cities", "AgeGroup:agegroups", "HomeOwner:homeowners", "IncomeGroup:incomegroups",
 			"PaymentScore:paymentscores", "PurchaseScore:purchasescores", "PurchaseType:purchasetypes", "Promotion:promotions",
 			"Store:stores", "Product:products_retail", "Company:companies" };
-		internal static readonly string XmlDir = Path.Combine(Path.GetDirectoryName(typeof(FormMain).Assembly.Location), "xml");
-		internal static readonly string Repo = Path.GetFullPath(Path.Combine(XmlDir, "../../../../.."));
+		static readonly string XmlDir = Path.Combine(Path.GetDirectoryName(typeof(FormMain).Assembly.Location), "xml");
+		static readonly string Repo = Path.GetFullPath(Path.Combine(XmlDir, "../../../../.."));
 
 		static GenerateTests() {
 			// Under dotnet test the process is the test host, so Application.StartupPath is the
@@ -28,7 +28,7 @@ namespace DataGenerate.Tests
 		}
 
 		// Sets the form as a user does, presses Generate and returns the log.
-		internal static string Generate(string server, string industry, string connect, int names, int facts) {
+		static string Generate(string server, string industry, string connect, int names, int facts) {
 			using (FormMain form = new FormMain()) {
 				form.Show();
 				FormTests.Get<RadioButton>(form, server).Checked = true;
@@ -42,7 +42,7 @@ namespace DataGenerate.Tests
 			}
 		}
 
-		internal static string[] Names(string xmlFile) {
+		static string[] Names(string xmlFile) {
 			XmlDocument doc = new XmlDocument();
 			doc.Load(Path.Combine(XmlDir, xmlFile + ".xml"));
 			XmlNodeList nodes = doc.DocumentElement.SelectNodes("*/@name");
@@ -59,7 +59,7 @@ namespace DataGenerate.Tests
 		}
 
 		// Every table holds the asked rows, and every key of a fact row names a dimension row.
-		internal static void AssertFilled(string log, IDbConnection conn, int names, int facts) {
+		static void AssertFilled(string log, IDbConnection conn, int names, int facts) {
 			Assert.DoesNotContain("Error", log);
 			Assert.EndsWith("*** All Done ***", log);
 			foreach (string dim in Dimensions) {
@@ -83,7 +83,7 @@ namespace DataGenerate.Tests
 			Assert.Equal(0, Convert.ToInt32(Scalar(conn, "SELECT COUNT(*) FROM FactCustomer WHERE PurcaseScore NOT IN (SELECT ID FROM PurchaseScore)")));
 		}
 
-		internal static string[] Column(IDbConnection conn, string sql) {
+		static string[] Column(IDbConnection conn, string sql) {
 			using (IDbCommand cmd = conn.CreateCommand()) {
 				cmd.CommandText = sql;
 				using (IDataReader reader = cmd.ExecuteReader()) {
@@ -131,7 +131,7 @@ namespace DataGenerate.Tests
 			Assert.EndsWith("*** All Done ***", log);
 		}
 	
-		internal static SqliteConnection Sqlite(string file) {
+		static SqliteConnection Sqlite(string file) {
 			SqliteConnection conn = new SqliteConnection("Data Source=" + file);
 			conn.Open();
 			return conn;
