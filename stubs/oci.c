@@ -11,8 +11,8 @@
 #include <strings.h>
 
 enum { OCI_SUCCESS = 0, OCI_ERROR = -1, OCI_NO_DATA = 100 };
-enum { HTYPE_ENV = 1, HTYPE_SVCCTX = 3, HTYPE_STMT = 4, HTYPE_BIND = 5, HTYPE_SERVER = 8 };
-enum { ATTR_SERVER = 6, ATTR_ROW_COUNT = 9, ATTR_PARAM_COUNT = 18, ATTR_STMT_TYPE = 24 };
+enum { HTYPE_ENV = 1, HTYPE_SVCCTX = 3, HTYPE_BIND = 5 };
+enum { ATTR_SERVER = 6, ATTR_ROW_COUNT = 9, ATTR_STMT_TYPE = 24 };
 enum { SQLT_STR = 5, MAX_BINDS = 16 };
 
 typedef struct { char *name, *value; } Bind;
@@ -119,8 +119,6 @@ int OCIAttrGet(Handle *h, unsigned type, void *attr, unsigned *size, unsigned at
 	static const char *kinds[] = { "select", "update", "delete", "insert", "create", "drop", "alter", "begin", "declare" };
 	if (attrtype == ATTR_ROW_COUNT)
 		*(uint32_t *)attr = h->changes;
-	else if (attrtype == ATTR_PARAM_COUNT)
-		*(uint32_t *)attr = 0;
 	else if (attrtype == ATTR_STMT_TYPE) {
 		uint16_t kind = 0;
 		const char *sql = h->sql + strspn(h->sql, " \t\r\n(");
