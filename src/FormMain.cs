@@ -7,6 +7,7 @@ using System.Data.OleDb;
 using System.Data.OracleClient;
 using System.Data.Odbc;
 using System.Collections;
+using System.Globalization;
 using System.Xml;
 
 namespace DataGenerate
@@ -598,8 +599,8 @@ namespace DataGenerate
 							// Discount is a percentage of the amount: a1 in [0, 1000) and a2 in
 							// [0, 100). For example, a1 = 500 and a2 = 20 gives 100.
 							double disc = (a1 * a2 / 100);
-							S1 = a1.ToString();
-							S2 = disc.ToString();
+							S1 = a1.ToString(CultureInfo.InvariantCulture);
+							S2 = disc.ToString(CultureInfo.InvariantCulture);
 
 
 							// FactCustomer table
@@ -688,8 +689,8 @@ namespace DataGenerate
 							a1 = r.NextDouble() * 1000;
 							a2 = r.NextDouble() * 100;
 							double disc = (a1 * a2 / 100);
-							S1 = a1.ToString();
-							S2 = disc.ToString();
+							S1 = a1.ToString(CultureInfo.InvariantCulture);
+							S2 = disc.ToString(CultureInfo.InvariantCulture);
 
 							// FactCustomer table
 							fcCmdValue = "";

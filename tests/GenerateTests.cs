@@ -2,10 +2,12 @@ using System;
 using System.Data;
 using System.Data.Odbc;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text.RegularExpressions;
+using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using Mono.Data.Sqlite;
@@ -100,9 +102,16 @@ namespace DataGenerate.Tests
 			return conn;
 		}
 
-		[Fact]
-		public void MySqlFillsEveryTable() {
-			string log = Generate("rbMysql", "rbRetail", null, 3, 25);
+		// de-DE writes a comma as its decimal separator.
+		[Theory]
+		[InlineData("en-US")]
+		[InlineData("de-DE")]
+		public void MySqlFillsEveryTable(string culture) {
+			CultureInfo before = Thread.CurrentThread.CurrentCulture;
+			Thread.CurrentThread.CurrentCulture = new CultureInfo(culture);
+			string log;
+			try { log = Generate("rbMysql", "rbRetail", null, 3, 25); }
+			finally { Thread.CurrentThread.CurrentCulture = before; }
 			using (OdbcConnection conn = MySql()) {
 				AssertFilled(log, conn, 3, 25);
 				Assert.Equal(0, Convert.ToInt32(Scalar(conn, "SELECT COUNT(*) FROM FactRetailSales WHERE YEAR(DateKey) NOT BETWEEN 2000 AND 2004")));
