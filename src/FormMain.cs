@@ -557,9 +557,8 @@ namespace DataGenerate
 					mycom.ExecuteNonQuery();
 					textError.AppendText("** FactSolicitation Truncated\r\n");
 
-					// Random keys below use r.Next(1, n), which returns 1 to n-1; each n is the
-					// row count that generateDims stored. n = 1 always gives 1, and n = 0 throws,
-					// which ends the run in the catch below.
+					// Random keys below use r.Next(1, n + 1), which returns 1 to n; each n is the
+					// row count that generateDims stored. n = 0 and n = 1 always give 1.
 					int cnt = (int)tbDataAmount.Value;
 					for (int i = 0; i < cnt; i++) {
 						// Percent done for the bar: i = 2,500 of cnt = 10,000 gives 25. i * 100
@@ -575,11 +574,11 @@ namespace DataGenerate
 							double a1, a2;
 							string S1, S2;
 
-							c1 = r.Next(1, cntCity); sc1 = c1.ToString(); c2 = r.Next(1, cntCompany); sc2 = c2.ToString();
-							c3 = r.Next(1, cntAgeGroup); sc3 = c3.ToString(); c4 = r.Next(1, cntHomeOwner); sc4 = c4.ToString(); c5 = r.Next(1, cntIncomeGrp); sc5 = c5.ToString(); c6 = r.Next(1, cntPayScore);
+							c1 = r.Next(1, cntCity + 1); sc1 = c1.ToString(); c2 = r.Next(1, cntCompany + 1); sc2 = c2.ToString();
+							c3 = r.Next(1, cntAgeGroup + 1); sc3 = c3.ToString(); c4 = r.Next(1, cntHomeOwner + 1); sc4 = c4.ToString(); c5 = r.Next(1, cntIncomeGrp + 1); sc5 = c5.ToString(); c6 = r.Next(1, cntPayScore + 1);
 							// Months come from 1 to 11 and days from 1 to 27, so every date exists
 							// in every month.
-							sc6 = c6.ToString(); c7 = r.Next(1, cntPurchScore); sc7 = c7.ToString(); c8 = r.Next(1, cntPurchType); sc8 = c8.ToString(); c9 = r.Next(1, cntPromotion); sc9 = c9.ToString(); c1 = r.Next(1, cntStore); sc10 = c1.ToString(); c1 = r.Next(1, cntProduct); sc11 = c1.ToString(); c1 = r.Next(1, cntCustomer); sc12 = c1.ToString(); c1 = r.Next(1, 12); sc13 = c1.ToString(); c1 = r.Next(1, 28); sc14 = c1.ToString(); c1 = r.Next(1, 12); sc15 = c1.ToString();
+							sc6 = c6.ToString(); c7 = r.Next(1, cntPurchScore + 1); sc7 = c7.ToString(); c8 = r.Next(1, cntPurchType + 1); sc8 = c8.ToString(); c9 = r.Next(1, cntPromotion + 1); sc9 = c9.ToString(); c1 = r.Next(1, cntStore + 1); sc10 = c1.ToString(); c1 = r.Next(1, cntProduct + 1); sc11 = c1.ToString(); c1 = r.Next(1, cntCustomer + 1); sc12 = c1.ToString(); c1 = r.Next(1, 12); sc13 = c1.ToString(); c1 = r.Next(1, 28); sc14 = c1.ToString(); c1 = r.Next(1, 12); sc15 = c1.ToString();
 							// Years fall in 2000 to 2004, because the upper bound is exclusive.
 							c1 = r.Next(2000, 2005);
 							syear = c1.ToString();
@@ -678,9 +677,9 @@ namespace DataGenerate
 							double a1, a2;
 							string S1, S2;
 
-							c1 = r.Next(1, cntCity); sc1 = c1.ToString(); c2 = r.Next(1, cntCompany); sc2 = c2.ToString();
-							c3 = r.Next(1, cntAgeGroup); sc3 = c3.ToString(); c4 = r.Next(1, cntHomeOwner); sc4 = c4.ToString(); c5 = r.Next(1, cntIncomeGrp); sc5 = c5.ToString(); c6 = r.Next(1, cntPayScore);
-							sc6 = c6.ToString(); c7 = r.Next(1, cntPurchScore); sc7 = c7.ToString(); c8 = r.Next(1, cntPurchType); sc8 = c8.ToString(); c9 = r.Next(1, cntPromotion); sc9 = c9.ToString(); c1 = r.Next(1, cntStore); sc10 = c1.ToString(); c1 = r.Next(1, cntProduct); sc11 = c1.ToString(); c1 = r.Next(1, cntCustomer); sc12 = c1.ToString(); c1 = r.Next(1, 12); sc13 = c1.ToString(); c1 = r.Next(1, 28); sc14 = c1.ToString(); c1 = r.Next(1, 12); sc15 = c1.ToString();
+							c1 = r.Next(1, cntCity + 1); sc1 = c1.ToString(); c2 = r.Next(1, cntCompany + 1); sc2 = c2.ToString();
+							c3 = r.Next(1, cntAgeGroup + 1); sc3 = c3.ToString(); c4 = r.Next(1, cntHomeOwner + 1); sc4 = c4.ToString(); c5 = r.Next(1, cntIncomeGrp + 1); sc5 = c5.ToString(); c6 = r.Next(1, cntPayScore + 1);
+							sc6 = c6.ToString(); c7 = r.Next(1, cntPurchScore + 1); sc7 = c7.ToString(); c8 = r.Next(1, cntPurchType + 1); sc8 = c8.ToString(); c9 = r.Next(1, cntPromotion + 1); sc9 = c9.ToString(); c1 = r.Next(1, cntStore + 1); sc10 = c1.ToString(); c1 = r.Next(1, cntProduct + 1); sc11 = c1.ToString(); c1 = r.Next(1, cntCustomer + 1); sc12 = c1.ToString(); c1 = r.Next(1, 12); sc13 = c1.ToString(); c1 = r.Next(1, 28); sc14 = c1.ToString(); c1 = r.Next(1, 12); sc15 = c1.ToString();
 							c1 = r.Next(2000, 2005);
 							syear = c1.ToString();
 
@@ -747,6 +746,9 @@ namespace DataGenerate
 			}
 			catch (Exception ex) {
 				textError.AppendText("** Error Fact Tables " + ex.Message + "\r\n");
+				if (sconn != null) sconn.Close();
+				if (oconn != null) oconn.Close();
+				if (mconn != null) mconn.Close();
 			}
 			// Runs after success or a caught error, so the bar always ends full.
 			pbar.Value = 100;
@@ -816,10 +818,10 @@ namespace DataGenerate
 
 					for (int i = 0; i < cnt; i++) {
 						lock (r) {
-							// Index 0 of each list is never picked, because the range is 1 to
-							// count-1. Each list needs at least one entry, or Next throws.
-							int rf = r.Next(1, fcnt);
-							int rl = r.Next(1, lcnt);
+							// Any index of each list, 0 to count-1, can be picked. Each list needs
+							// at least one entry, or the lookup throws.
+							int rf = r.Next(0, fcnt);
+							int rl = r.Next(0, lcnt);
 							string fullname = hfname[rf].ToString() + " " + hlname[rl].ToString();
 							// IDs run from 1 to cnt in loop order. Only the name goes through a
 							// parameter; the ID is a number this loop produces.
@@ -839,8 +841,8 @@ namespace DataGenerate
 
 					for (int i = 0; i < cnt; i++) {
 						lock (r) {
-							int rf = r.Next(1, fcnt);
-							int rl = r.Next(1, lcnt);
+							int rf = r.Next(0, fcnt);
+							int rl = r.Next(0, lcnt);
 							string fullname = hfname[rf].ToString() + " " + hlname[rl].ToString();
 							customerCmd = "INSERT INTO Customer (ID, CustomerName) VALUES (" + (i + 1).ToString() + ", " + nameMarker() + ") ";
 
@@ -858,6 +860,9 @@ namespace DataGenerate
 			}
 			catch (System.Exception ex) {
 				textError.AppendText("** Error: Customer Table " + ex.Message + "\r\n");
+				if (sconn != null) sconn.Close();
+				if (oconn != null) oconn.Close();
+				if (mconn != null) mconn.Close();
 				textError.Refresh();
 			}
 			pbar.Value = 100;
@@ -880,6 +885,7 @@ namespace DataGenerate
 			pbar.Value = 0;
 			int cnt = 0;
 			string path = "";
+			XmlTextReader reader = null;
 
 			if (dflag == true)
 				path = startPath + xmlName + ".xml";
@@ -918,7 +924,7 @@ namespace DataGenerate
 					mycommand.CommandText = truncateSt;
 					mycommand.ExecuteNonQuery();
 
-					XmlTextReader reader = new XmlTextReader(path);
+					reader = new XmlTextReader(path);
 					reader.XmlResolver = null;
 
 					// The root element must be named like the file stem, for example agegroups.
@@ -950,7 +956,7 @@ namespace DataGenerate
 					mycommand1.CommandText = truncateSt;
 					mycommand1.ExecuteNonQuery();
 
-					XmlTextReader reader = new XmlTextReader(path);
+					reader = new XmlTextReader(path);
 					reader.XmlResolver = null;
 
 					reader.ReadStartElement(xmlName);
@@ -978,6 +984,10 @@ namespace DataGenerate
 			}
 			catch (System.Exception ex) {
 				textError.AppendText("** Table: " + tableName + ", Error: " + ex.Message + "\r\n");
+				if (sconn != null) sconn.Close();
+				if (oconn != null) oconn.Close();
+				if (mconn != null) mconn.Close();
+				if (reader != null) reader.Close();
 				textError.Refresh();
 			}
 			pbar.Value = 100;
@@ -985,9 +995,8 @@ namespace DataGenerate
 		}
 
 		/// <summary>
-		/// Dimension tables must be filled first. The counts stored here are the upper bounds that
-		/// generateFacts passes to Random.Next, so a table that failed to load leaves its count at
-		/// 0.
+		/// Dimension tables must be filled first. The counts stored here are the highest keys that
+		/// generateFacts draws, so a table that failed to load leaves its count at 0.
 		/// </summary>
 		private void generateDims() {
 			cntCity = writeInTable("City", "cities");
