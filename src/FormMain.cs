@@ -308,7 +308,7 @@ namespace DataGenerate
 			this.rbMysql.TabStop = true;
 			this.rbMysql.Text = "MySQL";
 			this.rbMysql.UseVisualStyleBackColor = true;
-			this.rbMysql.CheckedChanged += new System.EventHandler(this.rbSqlServer5_CheckedChanged);
+			this.rbMysql.CheckedChanged += new System.EventHandler(this.rbServer_CheckedChanged);
 			// 
 			// tboNumNames
 			// 
@@ -373,7 +373,7 @@ namespace DataGenerate
 			this.rbOracle9i.TabIndex = 2;
 			this.rbOracle9i.Text = "Oracle 9i, 10g";
 			this.rbOracle9i.UseVisualStyleBackColor = true;
-			this.rbOracle9i.CheckedChanged += new System.EventHandler(this.rbSqlServer5_CheckedChanged);
+			this.rbOracle9i.CheckedChanged += new System.EventHandler(this.rbServer_CheckedChanged);
 			// 
 			// rbSqlServer5
 			// 
@@ -386,7 +386,7 @@ namespace DataGenerate
 			this.rbSqlServer5.TabStop = true;
 			this.rbSqlServer5.Text = "SQL Server 2005";
 			this.rbSqlServer5.UseVisualStyleBackColor = true;
-			this.rbSqlServer5.CheckedChanged += new System.EventHandler(this.rbSqlServer5_CheckedChanged);
+			this.rbSqlServer5.CheckedChanged += new System.EventHandler(this.rbServer_CheckedChanged);
 			// 
 			// tabPage3
 			// 
@@ -1033,7 +1033,7 @@ namespace DataGenerate
 		/// cleared as well as the one being set, and the else-if chain writes the default for
 		/// whichever button is now checked. It replaces any edited connection string.
 		/// </summary>
-		private void rbSqlServer5_CheckedChanged(object sender, System.EventArgs e) {
+		private void rbServer_CheckedChanged(object sender, System.EventArgs e) {
 			if (rbSqlServer5.Checked) {
 				tbConnect.Text = "Data Source=dbhost2.example\\sqlexpress;Initial Catalog=jalnefencrm;Integrated Security=True";
 			}
