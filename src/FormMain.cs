@@ -47,8 +47,8 @@ namespace DataGenerate
 		private System.Windows.Forms.Label label3;
 		private System.Windows.Forms.NumericUpDown tbDataAmount;
 		private System.Windows.Forms.NumericUpDown tboNumNames;
-		protected System.Collections.ArrayList hfname = new ArrayList();
-		protected System.Collections.ArrayList hlname = new ArrayList();
+		protected System.Collections.ArrayList firstNames = new ArrayList();
+		protected System.Collections.ArrayList lastNames = new ArrayList();
 		protected int cntCity;
 		protected int cntAgeGroup;
 		protected int cntHomeOwner;
@@ -755,16 +755,16 @@ namespace DataGenerate
 		}
 
 		// load xml data to arraylist
-		private void loadXML(string flname, ArrayList htable, string element1, string element2) {
-			XmlTextReader reader = new XmlTextReader(flname);
+		private void loadXML(string fileName, ArrayList names, string rootElement, string itemElement) {
+			XmlTextReader reader = new XmlTextReader(fileName);
 			reader.XmlResolver = null;
 
-			reader.ReadStartElement(element1);
+			reader.ReadStartElement(rootElement);
 
 			while (reader.Read()) {
-				if (reader.NodeType == XmlNodeType.Element && reader.Name == element2 && reader.AttributeCount > 0) {
+				if (reader.NodeType == XmlNodeType.Element && reader.Name == itemElement && reader.AttributeCount > 0) {
 					string name = reader.GetAttribute("name").ToString();
-					htable.Add(name);
+					names.Add(name);
 				}
 			}
 			reader.Close();
@@ -776,12 +776,12 @@ namespace DataGenerate
 			string startPath = Application.StartupPath + "\\xml\\";
 			pbar.Value = 0;
 			// These loads run outside the try below, so an exception from them goes to the caller
-			// instead of textError. hfname and hlname are fields, and each call appends to what is
-			// already in them.
-			loadXML(startPath + "fnames.xml", hfname, "firstnames", "firstname");
-			loadXML(startPath + "lnames.xml", hlname, "lastnames", "lastname");
-			int fcnt = hfname.Count;
-			int lcnt = hlname.Count;
+			// instead of textError. firstNames and lastNames are fields, and each call appends to
+			// what is already in them.
+			loadXML(startPath + "fnames.xml", firstNames, "firstnames", "firstname");
+			loadXML(startPath + "lnames.xml", lastNames, "lastnames", "lastname");
+			int fcnt = firstNames.Count;
+			int lcnt = lastNames.Count;
 			Random r = new Random(0);
 
 			string customerCmd = "";
@@ -822,7 +822,7 @@ namespace DataGenerate
 							// at least one entry, or the lookup throws.
 							int rf = r.Next(0, fcnt);
 							int rl = r.Next(0, lcnt);
-							string fullname = hfname[rf].ToString() + " " + hlname[rl].ToString();
+							string fullname = firstNames[rf].ToString() + " " + lastNames[rl].ToString();
 							// IDs run from 1 to cnt in loop order. Only the name goes through a
 							// parameter; the ID is a number this loop produces.
 							customerCmd = "INSERT INTO Customer (ID, CustomerName) VALUES (" + (i + 1).ToString() + ", " + nameMarker() + ") ";
@@ -843,7 +843,7 @@ namespace DataGenerate
 						lock (r) {
 							int rf = r.Next(0, fcnt);
 							int rl = r.Next(0, lcnt);
-							string fullname = hfname[rf].ToString() + " " + hlname[rl].ToString();
+							string fullname = firstNames[rf].ToString() + " " + lastNames[rl].ToString();
 							customerCmd = "INSERT INTO Customer (ID, CustomerName) VALUES (" + (i + 1).ToString() + ", " + nameMarker() + ") ";
 
 							mycommand1.CommandText = customerCmd;
