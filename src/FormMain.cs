@@ -877,17 +877,17 @@ namespace DataGenerate
 
 		/// <summary>
 		/// Truncates tableName and inserts one row per matching XML element, with sequential IDs
-		/// from 1. Returns the number of IDs handed out. When dflag is false, the file name gets a
+		/// from 1. Returns the number of IDs handed out. When commonFile is false, the file name gets a
 		/// suffix for the selected industry, for example products_retail.xml.
 		/// </summary>
-		private int writeInTable(string tableName, string xmlName, bool dflag) {
+		private int writeInTable(string tableName, string xmlName, bool commonFile) {
 			string startPath = Application.StartupPath + "\\xml\\";
 			pbar.Value = 0;
 			int cnt = 0;
 			string path = "";
 			XmlTextReader reader = null;
 
-			if (dflag == true)
+			if (commonFile)
 				path = startPath + xmlName + ".xml";
 			else {
 				if (rbGroceries.Checked) path = startPath + xmlName + "_groceries.xml";
