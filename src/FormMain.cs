@@ -603,7 +603,6 @@ namespace DataGenerate
 
 
 							// FactCustomer table
-							fcCmdValue = "";
 							fcCmdValue = "(";
 							fcCmdValue += sc2 + ", ";
 							fcCmdValue += sc12 + ", ";
@@ -621,7 +620,6 @@ namespace DataGenerate
 							mycom.ExecuteNonQuery();
 
 							// FactRetailSales Table
-							frsCmdValue = "";
 							frsCmdValue = "(";
 							frsCmdValue += bdate + ", ";
 							frsCmdValue += sc11 + ", ";
@@ -637,7 +635,6 @@ namespace DataGenerate
 
 
 							// FactSolicitation Table
-							fsCmdValue = "";
 							fsCmdValue = "(";
 							fsCmdValue += bdate + ", ";
 							fsCmdValue += sc12 + ", ";
@@ -692,7 +689,6 @@ namespace DataGenerate
 							S2 = disc.ToString(CultureInfo.InvariantCulture);
 
 							// FactCustomer table
-							fcCmdValue = "";
 							fcCmdValue = "(";
 							fcCmdValue += sc2 + ", ";
 							fcCmdValue += sc12 + ", ";
@@ -710,7 +706,6 @@ namespace DataGenerate
 							mycom1.ExecuteNonQuery();
 
 							// FactRetailSales Table
-							frsCmdValue = "";
 							frsCmdValue = "(";
 							frsCmdValue += bdate + ", ";
 							frsCmdValue += sc11 + ", ";
@@ -725,7 +720,6 @@ namespace DataGenerate
 							mycom1.ExecuteNonQuery();
 
 							// FactSolicitation Table
-							fsCmdValue = "";
 							fsCmdValue = "(";
 							fsCmdValue += bdate + ", ";
 							fsCmdValue += sc12 + ", ";
